@@ -386,7 +386,7 @@ namespace new_ui_ins
                     && Directory.GetFiles(Environment.GetFolderPath(Environment.SpecialFolder.CommonPrograms) + G_para.startmanu_folder_name).Length == 0)
                 {
                     Directory.Delete(Environment.GetFolderPath(Environment.SpecialFolder.CommonPrograms) + G_para.startmanu_folder_name);
-                    regeditExec.deleteReg(G_para.reg_uninstall + G_para.ins_name);
+                    regeditExec.deleteReg(G_para.reg_uninstall + "\\" + G_para.ins_name);
                 }
                 return true;
             }
@@ -587,8 +587,7 @@ namespace new_ui_ins
 
         /// <summary>
         /// Returns queues for the selected model first, then queues of every other model in
-        /// G_para.PrintersMap, each matched on the USB or "_NET" driver name; DriverName is left
-        /// null on every result.
+        /// G_para.PrintersMap, each matched on the USB or "_NET" driver name.
         /// </summary>
         public static List<PrinterInfo> getInstalledPrinters(string selectedPrinterName)
         {
@@ -605,7 +604,8 @@ namespace new_ui_ins
                     PrinterInfo printer = new PrinterInfo
                     {
                         DeviceID = queryObj["DeviceID"].ToString(),
-                        PortName = queryObj["PortName"].ToString()
+                        PortName = queryObj["PortName"].ToString(),
+                        DriverName = driverName
                     };
                     printers.Add(printer);
                 }
@@ -626,7 +626,8 @@ namespace new_ui_ins
                         PrinterInfo printer = new PrinterInfo
                         {
                             DeviceID = queryObj["DeviceID"].ToString(),
-                            PortName = queryObj["PortName"].ToString()
+                            PortName = queryObj["PortName"].ToString(),
+                            DriverName = driverName
                         };
                         printers.Add(printer);
                     }

@@ -48,9 +48,8 @@ namespace new_ui_ins
                     {
                         PortInfo[i] = (PORT_INFO_2)Marshal.PtrToStructure(tmpPort, typeof(PORT_INFO_2));
                         // Steps to the next struct by its marshaled size, e.g. 0x100 plus 20 bytes
-                        // gives 0x114 on x86 (four pointers and an int); the cast to int truncates
-                        // pointers in a 64-bit process.
-                        tmpPort = (IntPtr)((int)tmpPort + Marshal.SizeOf(typeof(PORT_INFO_2)));
+                        // gives 0x114 on x86 (four pointers and an int).
+                        tmpPort = (IntPtr)((long)tmpPort + Marshal.SizeOf(typeof(PORT_INFO_2)));
                     }
                     tmpPort = IntPtr.Zero;
                 }

@@ -89,11 +89,12 @@ namespace new_ui_ins
         {
             try
             {
-                // Only checks that the key exists; v_value and v_type are not written.
                 if (ifExistRegFolder(keyfolder))//查询软件目录是否存在
                 {
-
-
+                    //写入默认值
+                    RegistryKey rgp = Registry.LocalMachine.OpenSubKey(keyfolder, true);
+                    rgp.SetValue("", v_value, v_type);
+                    rgp.Close();
                     return true;
                 }
                 else

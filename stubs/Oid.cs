@@ -1,0 +1,15 @@
+// Stand-in for SnmpSharpNet's Oid: an object identifier in dotted text.
+namespace SnmpSharpNet
+{
+    public class Oid
+    {
+        private readonly string value;
+
+        public Oid(string value)
+        {
+            this.value = value;
+        }
+
+        public override string ToString() { return value; }
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for SnmpSharpNet's SnmpVersion.
+namespace SnmpSharpNet
+{
+    public enum SnmpVersion
+    {
+        Ver1
+    }
+}
