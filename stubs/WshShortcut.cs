@@ -1,6 +1,7 @@
 // Stand-in for a Windows shortcut (.lnk): Save writes an executable script that starts the
-// target with Mono. The Mono it runs is a copy named after the target, so that the process
-// has the target's name (a Mono process is otherwise named "mono"), as on Windows.
+// target with Mono, and waits for it. The Mono it runs is a copy named after the target, so
+// that the process has the target's name (a Mono process is otherwise named "mono"), as on
+// Windows.
 using System.Diagnostics;
 using System.IO;
 
@@ -26,7 +27,7 @@ namespace IWshRuntimeLibrary
                 + "# icon: " + IconLocation + ", window style: " + WindowStyle + "\n"
                 + "n=\"${TMPDIR:-/tmp}/wsh/" + Path.GetFileNameWithoutExtension(target) + "\"\n"
                 + "[ -x \"$n\" ] || { mkdir -p \"${n%/*}\" && cp \"$(readlink -f \"$(command -v mono)\")\" \"$n\"; }\n"
-                + "cd \"" + Path.GetDirectoryName(target) + "\" && exec \"$n\" \"" + target + "\" \"$@\"\n");
+                + "cd \"" + Path.GetDirectoryName(target) + "\" && PATH=\"${n%/*}:$PATH\" \"${n##*/}\" \"" + target + "\" \"$@\"\n");
             Process.Start("chmod", "+x \"" + path.Replace('\\', '/') + "\"").WaitForExit();
         }
     }

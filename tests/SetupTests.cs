@@ -20,7 +20,8 @@ public class SetupTests : IDisposable
     public SetupTests()
     {
         G_para.files_folder = root + "/files/";
-        G_para.monitor_destfolder = G_para.files_folder + "monitor/";
+        // The monitor built beside the tests, so that its shortcut starts it for real.
+        G_para.monitor_destfolder = AppDomain.CurrentDomain.BaseDirectory + "/";
         G_para.wlanSet_destfolder = G_para.files_folder + "wlanset/";
         G_para.startmanu_folder_name = root + "/menu";
         G_para.startmanu_monitor_status = startup;
@@ -41,6 +42,11 @@ public class SetupTests : IDisposable
         Registry.LocalMachine.DeleteSubKeyTree(regRoot, false);
     }
 
+    private static int Monitors()
+    {
+        return Process.GetProcessesByName(G_para.status_exe_process_name).Length;
+    }
+
     private static void Run(params string[] args)
     {
         typeof(G_para).Assembly.GetType("new_ui_ins.Program").GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { args });
@@ -58,7 +64,7 @@ public class SetupTests : IDisposable
         foreach (string lnk in new[] { G_para.startmanu_uninstall, G_para.startmanu_monitor_status, G_para.startmanu_wlanset_name })
             Assert.True(File.Exists(menu + lnk), lnk);
         Assert.True(File.Exists(startup));
-        Assert.Contains("EvraRio_monitor.exe", File.ReadAllText(menu + G_para.startmanu_monitor_status));
+        Assert.True(MonitorTests.Eventually(() => Monitors() == 1));
         Assert.Equal(new[] { G_para.monitor_destfolder + "EvraRio_monitor.exe" }, TestEnv.Lines(spool, "firewall"));
         using (RegistryKey key = Registry.LocalMachine.OpenSubKey(Uninstall_key))
         {
@@ -89,6 +95,7 @@ public class SetupTests : IDisposable
         foreach (string f in new[] { "BELTARIA2010NW_usb.dll", "BELTARIA2010NWN_net.dll", "BELTARIA2010NW_WLAN.dll", "Other.dll" })
             File.WriteAllText(root + "/drivers/" + f, "");
         Run(BELTARIA2010NW.usb_name);
+        Assert.True(MonitorTests.Eventually(() => Monitors() == 1));
         return spool;
     }
 
@@ -102,6 +109,7 @@ public class SetupTests : IDisposable
         Assert.Equal(new[] { "Generic Text" }, TestEnv.Lines(spool, "drivers"));
         Assert.Empty(TestEnv.Lines(spool, "packages"));
         Assert.Equal(new[] { "Other.dll" }, Directory.GetFiles(root + "/drivers").Select(Path.GetFileName));
+        Assert.Equal(0, Monitors());
         Assert.False(Directory.Exists(menu));
         Assert.False(File.Exists(startup));
         Assert.False(regeditExec.ifExistRegFolder(Uninstall_key));

@@ -40,7 +40,8 @@ public class SnmpPrinter : IDisposable
 
     public void Dispose()
     {
-        snmpd.Kill();
+        if (!snmpd.HasExited)
+            snmpd.Kill();
         snmpd.WaitForExit();
         Directory.Delete(dir, true);
     }

@@ -502,9 +502,10 @@ namespace gardeto
         {
             // Marks the window as opened by the user, so a level 1 status no longer hides it.
             this.dbClickState = true;
-            if (FormWindowState.Minimized == this.WindowState)
+            // Mono 下隐藏到托盘的窗口仍报告 Normal，故也看是否可见
+            if (FormWindowState.Minimized == this.WindowState || !this.Visible)
             {
-                this.form_show_or_hide(this.WindowState);
+                this.form_show_or_hide(FormWindowState.Minimized);
             }
         }
 
@@ -636,6 +637,12 @@ namespace gardeto
         /// </summary>
         private void formShowOrHide(bool visible, bool dbClick)
         {
+            // 轮询线程调用时转交界面线程：窗口只在界面线程显示或隐藏
+            if (this.InvokeRequired)
+            {
+                this.Invoke(new Action(() => formShowOrHide(visible, dbClick)));
+                return;
+            }
             if (visible)
             {
                 if (FormWindowState.Minimized != this.WindowState)
