@@ -9,7 +9,5 @@ namespace SnmpSharpNet
         {
             this.value = value;
         }
-
-        public override string ToString() { return value; }
     }
 }

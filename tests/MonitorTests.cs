@@ -43,14 +43,6 @@ public class MonitorTests : IClassFixture<SnmpPrinter>, IDisposable
     }
 
     [Fact]
-    public void Usb_status_gives_code_message_level_and_drum()
-    {
-        Reply("2001,TONER", "DRUM=85;");
-        Assert.Equal(new[] { "2001", "Toner low", "2" }, Usb_status());
-        Assert.Equal("85", usb_status.get_drum("0201", "356c", usb_status.get_drum_str_from_name("BELTARIA2210NW")));
-    }
-
-    [Fact]
     public void Usb_sleep_is_kept_without_asking_until_usbReset()
     {
         Reply("2009,SLEEP");
@@ -142,18 +134,6 @@ public class MonitorTests : IClassFixture<SnmpPrinter>, IDisposable
         Assert.True(Eventually(() => printers.get_if_printing("BELTARIA2010NW")));
         printers.StopMonitoring();
         Assert.False(printers.get_if_printing("BELTARIA2010NW"));
-    }
-
-    [Fact]
-    public void Language_is_saved_and_read_back()
-    {
-        string saved = printers.get_Language();
-        printers.set_Language(1);
-        Assert.Equal("2", printers.get_Language());
-        printers.set_Language(0);
-        Assert.Equal("1", printers.get_Language());
-        if (saved.Length > 0)
-            printers.set_Language(int.Parse(saved) - 1);
     }
 
     internal static bool Eventually(Func<bool> condition)

@@ -89,7 +89,7 @@ public class SetupTests : IDisposable
         string spool = TestEnv.NewSpool(
             "printers", "EvraRio USB|BELTARIA2010NW|USB001;EvraRio NET|BELTARIA2010NW_NET|IP_127.0.0.2;Other|Generic Text|LPT1:",
             "drivers", "BELTARIA2010NW;BELTARIA2010NW_NET;Generic Text",
-            "packages", "BELTARIA2010NW.inf",
+            "packages", "oem1.inf|Other.inf;oem3.inf|BELTARIA2010NW.inf",
             "services", "Spooler=Running",
             "jobs", jobs);
         foreach (string f in new[] { "BELTARIA2010NW_usb.dll", "BELTARIA2010NWN_net.dll", "BELTARIA2010NW_WLAN.dll", "Other.dll" })
@@ -103,16 +103,26 @@ public class SetupTests : IDisposable
     public void Uninstall_removes_queues_drivers_package_files_shortcuts_and_registry_entry()
     {
         string spool = Installed_spool("Other, 4");
-        Run("/d");
+        Assert.Empty(TestEnv.ClosingMessageBoxes(() => Run("/d")));
 
         Assert.Equal(new[] { "Other|Generic Text|LPT1:" }, TestEnv.Lines(spool, "printers"));
         Assert.Equal(new[] { "Generic Text" }, TestEnv.Lines(spool, "drivers"));
-        Assert.Empty(TestEnv.Lines(spool, "packages"));
+        Assert.Equal(new[] { "oem1.inf|Other.inf" }, TestEnv.Lines(spool, "packages"));
         Assert.Equal(new[] { "Other.dll" }, Directory.GetFiles(root + "/drivers").Select(Path.GetFileName));
         Assert.Equal(0, Monitors());
         Assert.False(Directory.Exists(menu));
         Assert.False(File.Exists(startup));
         Assert.False(regeditExec.ifExistRegFolder(Uninstall_key));
+    }
+
+    [Fact]
+    public void Uninstall_of_a_model_whose_package_is_not_in_the_store_shows_an_error_and_deletes_nothing()
+    {
+        string spool = TestEnv.NewSpool("packages", "oem1.inf|BELTARIA2010NW.inf");
+        List<string> shown = TestEnv.ClosingMessageBoxes(() => USBprinter.uninstallPrinter("BELTARIA2010N_NET"));
+
+        Assert.StartsWith("uninstallPrinter error:", Assert.Single(shown));
+        Assert.Equal(new[] { "oem1.inf|BELTARIA2010NW.inf" }, TestEnv.Lines(spool, "packages"));
     }
 
     [Fact]
@@ -189,13 +199,13 @@ public class SetupTests : IDisposable
     {
         string spool = TestEnv.NewSpool("services", "Spooler=Stopped");
         cd_files.ControlService("Spooler", System.ServiceProcess.ServiceControllerStatus.Running);
-        Assert.Equal(new[] { "Spooler=Running" }, TestEnv.Lines(spool, "services"));
-        cd_files.restart_serv("Spooler");
-        deviceMsg.restart_serv("Spooler");
-        Assert.Equal(new[] { "Spooler=Running" }, TestEnv.Lines(spool, "services"));
-        cd_files.ControlService("Spooler", System.ServiceProcess.ServiceControllerStatus.Stopped);
-        Assert.Equal(new[] { "Spooler=Stopped" }, TestEnv.Lines(spool, "services"));
-        cd_files.ControlService("Missing", System.ServiceProcess.ServiceControllerStatus.Running);
+        foreach (Action<string> restart in new Action<string>[] { cd_files.restart_serv, deviceMsg.restart_serv })
+        {
+            cd_files.ControlService("Spooler", System.ServiceProcess.ServiceControllerStatus.Stopped);
+            Assert.Equal(new[] { "Spooler=Stopped" }, TestEnv.Lines(spool, "services"));
+            restart("Spooler");
+            Assert.Equal(new[] { "Spooler=Running" }, TestEnv.Lines(spool, "services"));
+        }
         Assert.Throws<InvalidOperationException>(() => deviceMsg.restart_serv("Missing"));
     }
 
@@ -205,7 +215,7 @@ public class SetupTests : IDisposable
         string spool = TestEnv.NewSpool();
         File.WriteAllText(root + "/scan.inf", "");
         Assert.True(usbScanner.installUSBScanner(root + "/scan.inf"));
-        Assert.Equal(new[] { "scan.inf" }, TestEnv.Lines(spool, "packages"));
+        Assert.Equal(new[] { "oem0.inf|scan.inf" }, TestEnv.Lines(spool, "packages"));
         List<string> shown = TestEnv.ClosingMessageBoxes(() => Assert.False(usbScanner.installUSBScanner(root + "/missing.inf")));
         Assert.Single(shown);
 
