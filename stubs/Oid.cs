@@ -1,13 +1,7 @@
-// Stand-in for SnmpSharpNet's Oid: an object identifier in dotted text.
+// Stand-in for SnmpSharpNet's Oid: the key of each value SimpleSnmp.Get returns; nothing reads it.
 namespace SnmpSharpNet
 {
     public class Oid
     {
-        private readonly string value;
-
-        public Oid(string value)
-        {
-            this.value = value;
-        }
     }
 }

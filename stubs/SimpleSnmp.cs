@@ -31,7 +31,7 @@ namespace SnmpSharpNet
                     return null;
                 Dictionary<Oid, AsnType> result = new Dictionary<Oid, AsnType>();
                 for (int i = 0; i < oidList.Length; i++)
-                    result.Add(new Oid(oidList[i]), new AsnType(values[i].Trim().Trim('"')));
+                    result.Add(new Oid(), new AsnType(values[i].Trim().Trim('"')));
                 return result;
             }
         }

@@ -199,6 +199,7 @@ public class SetupTests : IDisposable
     {
         string spool = TestEnv.NewSpool("services", "Spooler=Stopped");
         cd_files.ControlService("Spooler", System.ServiceProcess.ServiceControllerStatus.Running);
+        Assert.Equal(new[] { "Spooler=Running" }, TestEnv.Lines(spool, "services"));
         foreach (Action<string> restart in new Action<string>[] { cd_files.restart_serv, deviceMsg.restart_serv })
         {
             cd_files.ControlService("Spooler", System.ServiceProcess.ServiceControllerStatus.Stopped);
