@@ -158,7 +158,7 @@ public class SetupTests : IDisposable
     }
 
     [Fact]
-    public void CutFolder_copies_a_folder_tree_and_keeps_the_source()
+    public void CutFolder_copies_a_folder_tree_over_an_earlier_copy_keeps_the_source_and_shows_a_failure()
     {
         Directory.CreateDirectory(root + "/src/sub");
         File.WriteAllText(root + "/src/a.txt", "a");
@@ -167,6 +167,13 @@ public class SetupTests : IDisposable
         Assert.Equal("a", File.ReadAllText(root + "/dst/a.txt"));
         Assert.Equal("b", File.ReadAllText(root + "/dst/sub/b.txt"));
         Assert.True(File.Exists(root + "/src/sub/b.txt"));
+
+        File.WriteAllText(root + "/src/a.txt", "a2");
+        Directory.Delete(root + "/dst/sub", true);
+        File.WriteAllText(root + "/dst/sub", "");
+        List<string> shown = TestEnv.ClosingMessageBoxes(() => filesExec.cutFolder(root + "/src", root + "/dst"));
+        Assert.Equal("a2", File.ReadAllText(root + "/dst/a.txt"));
+        Assert.StartsWith("filesExec.cutFolder ex:", Assert.Single(shown));
     }
 
     [Fact]

@@ -7,8 +7,9 @@ namespace new_ui_ins
     class filesExec
     {
         /// <summary>
-        /// Copies the tree and leaves the source in place. Any exception ends only the current
-        /// call, so a failed item skips the rest of that folder while sibling folders still copy.
+        /// Copies the tree over any files already there and leaves the source in place. Any
+        /// exception is shown and ends only the current call, so a failed item skips the rest of
+        /// that folder while sibling folders still copy.
         /// </summary>
         public static void cutFolder(string old_path, string new_path)
         {
@@ -24,9 +25,8 @@ namespace new_ui_ins
                 {
                     for (int z = 0; z < copy_files.Length; z++)
                     {
-                        // File.Copy does not overwrite, so an existing target file throws and
-                        // stops this level.
-                        File.Copy(old_path + "\\" + Path.GetFileName(copy_files[z]), new_path + "\\" + Path.GetFileName(copy_files[z]));
+                        // An existing target file is overwritten, e.g. when installing again.
+                        File.Copy(old_path + "\\" + Path.GetFileName(copy_files[z]), new_path + "\\" + Path.GetFileName(copy_files[z]), true);
                     }
                 }
 
@@ -42,8 +42,9 @@ namespace new_ui_ins
                     }
                 }
             }
-            catch
+            catch (System.Exception ex)
             {
+                INIFileUtil.show_ex_msg("filesExec.cutFolder ex:\n" + ex.Message);
             }
         }
     }
