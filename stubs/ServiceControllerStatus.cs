@@ -4,6 +4,7 @@ namespace System.ServiceProcess
     public enum ServiceControllerStatus
     {
         Stopped = 1,
+        StopPending = 3,
         Running = 4
     }
 }

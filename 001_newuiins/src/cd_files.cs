@@ -41,10 +41,10 @@ namespace new_ui_ins
                     string[] mytag = con.Tag.ToString().Split(';');
 
                     //计算小数坐标
-                    for (int i = 0; i < mytag.Length; ++i)
+                    for (int i = 0; i < mytag.Length - 1; ++i)
                     {
-                        // Each part is cut at the first '.' or '/', so a stored font size of 10.5
-                        // becomes 10 and the fraction is lost before scaling.
+                        // Each part but the last is cut at the first '.' or '/'; the font size
+                        // keeps its fraction, so a stored 8.25 scales as 8.25.
                         if (mytag[i].Contains('.'))
                         {
                             mytag[i] = mytag[i].Split('.')[0];
@@ -528,9 +528,12 @@ namespace new_ui_ins
             ServiceController srvCtrl = new ServiceController(srname);
             for (int i = 0; i < 3; i++)
             {
-                if (ServiceControllerStatus.Running == srvCtrl.Status)
+                if (ServiceControllerStatus.Stopped != srvCtrl.Status)
                 {
-                    srvCtrl.Stop();
+                    // Start throws unless the service is stopped; one already stopping is waited
+                    // for.
+                    if (ServiceControllerStatus.StopPending != srvCtrl.Status)
+                        srvCtrl.Stop();
                     srvCtrl.WaitForStatus(ServiceControllerStatus.Stopped);
                 }
                 srvCtrl.Start();

@@ -112,12 +112,13 @@ namespace new_ui_ins
 
             ServiceController scontroller = new ServiceController(srname);
 
-            // Only a running service is stopped first; from any other state Start is called
-            // straight away, and Start throws if the service is not yet stopped.
-            if (ServiceControllerStatus.Running == scontroller.Status)
+            // Start throws unless the service is stopped, so a running or paused service is
+            // stopped first, and one already stopping is waited for.
+            if (ServiceControllerStatus.Stopped != scontroller.Status)
             {
-                //如果在运行状态，则关闭服务
-                scontroller.Stop();
+                //如果不在停止状态，则关闭服务
+                if (ServiceControllerStatus.StopPending != scontroller.Status)
+                    scontroller.Stop();
                 // WaitForStatus has no timeout here, so a service that never reaches Stopped or
                 // Running blocks this thread indefinitely.
                 scontroller.WaitForStatus(ServiceControllerStatus.Stopped);

@@ -34,7 +34,7 @@ namespace new_ui_ins
                 // Returns null if the parent is missing; the call below then throws and the method
                 // returns false.
                 RegistryKey rgp = Registry.LocalMachine.OpenSubKey(pdir, true);
-                rgp.CreateSubKey(dirname);
+                rgp.CreateSubKey(dirname).Close();
                 rgp.Close();//文件生成但是没写数据
                 // Closing the shared LocalMachine root does not stop later Registry.LocalMachine
                 // calls from working.
@@ -130,6 +130,7 @@ namespace new_ui_ins
                     // DeleteSubKey fails when the key has children, and the exception turns into
                     // false.
                     subkey.DeleteSubKey(dirname, true);
+                    subkey.Close();
                     return true;
                 }
                 else
@@ -167,6 +168,7 @@ namespace new_ui_ins
                         break;
                     }
                 }
+                allkey.Close();
                 return flag;
             }
             catch (Exception)
@@ -199,6 +201,7 @@ namespace new_ui_ins
                         break;
                     }
                 }
+                allkey.Close();
                 return flag;
             }
             catch (Exception)
@@ -222,6 +225,7 @@ namespace new_ui_ins
                 //1 ,打开读取
                     RegistryKey root = Registry.LocalMachine.OpenSubKey(key);
                     Object test = root.GetValue(subkey);
+                    root.Close();
                     string port_num = test.ToString();
                     // Pads the stored number to three digits, e.g. 1 gives "USB001"; values
                     // outside the Int16 range or non-numeric text throw and yield "".
@@ -243,6 +247,7 @@ namespace new_ui_ins
                 //1 ,打开读取
                 RegistryKey root = Registry.LocalMachine.OpenSubKey(key);
                 tabnames = root.GetSubKeyNames();//获取Subkey值 名字的字符串数组
+                root.Close();
             }
             catch (Exception)
             {

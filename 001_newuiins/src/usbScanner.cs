@@ -73,6 +73,7 @@ namespace new_ui_ins
                     // Waits so the executable is no longer locked when the caller goes on, e.g. to
                     // replace its files.
                     process.WaitForExit();
+                    process.Dispose();
                 }
                 return true;
             }
