@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -179,6 +180,22 @@ public class Form1Tests : IClassFixture<SnmpPrinter>, IDisposable
         Call("notifyIcon1_DoubleClick");
         Pump(100);
         Assert.True(form.Visible);
+
+        // Under a window manager, as on Windows, the window hidden to the tray reads Minimized.
+        Process wm = Process.Start("openbox");
+        try
+        {
+            Pump(1000);
+            form.Close();
+            Assert.True(Until(() => !form.Visible && form.WindowState == FormWindowState.Minimized));
+            Reply("2001,TONER");
+            Assert.True(Until(() => form.Visible && form.WindowState == FormWindowState.Normal));
+        }
+        finally
+        {
+            wm.Kill();
+            wm.WaitForExit();
+        }
     }
 
     [Fact]

@@ -631,9 +631,9 @@ namespace gardeto
         }
 
         /// <summary>
-        /// When visible is true, pins the window on top and restores it only if it is not
-        /// minimized. Otherwise unpins it and hides it, unless it is already minimized or the user
-        /// opened it.
+        /// When visible is true, pins the window on top and restores it if it is minimized or
+        /// hidden to the tray. Otherwise unpins it and hides it, unless it is already minimized or
+        /// the user opened it.
         /// </summary>
         private void formShowOrHide(bool visible, bool dbClick)
         {
@@ -645,7 +645,7 @@ namespace gardeto
             }
             if (visible)
             {
-                if (FormWindowState.Minimized != this.WindowState)
+                if (FormWindowState.Minimized == this.WindowState || !this.Visible)
                 {
                     this.ShowInTaskbar = true;
                     this.WindowState = FormWindowState.Normal;
