@@ -297,11 +297,11 @@ namespace new_ui_ins
                                             BELTARIA2210NW.usb_name,BELTARIA2210N.usb_name,BELTARIA2210W.usb_name,BELTARIA2210.usb_name
                                         };
                 string monitorPath = Environment.GetFolderPath(Environment.SpecialFolder.CommonPrograms) + G_para.startmanu_folder_name + G_para.startmanu_monitor_status;
-                string originalImagePath = Environment.GetFolderPath(Environment.SpecialFolder.CommonPrograms) + G_para.startmanu_folder_name + G_para.startmanu_wlanset_name;
-                string autorunMonitorImagePath = Environment.GetFolderPath(Environment.SpecialFolder.CommonStartup) + G_para.startmanu_monitor_status;
+                string wlansetPath = Environment.GetFolderPath(Environment.SpecialFolder.CommonPrograms) + G_para.startmanu_folder_name + G_para.startmanu_wlanset_name;
+                string autorunMonitorPath = Environment.GetFolderPath(Environment.SpecialFolder.CommonStartup) + G_para.startmanu_monitor_status;
                 bool monitorExist = File.Exists(monitorPath);
-                bool wlansetExist = File.Exists(originalImagePath);
-                bool monitorAutorunExist = File.Exists(autorunMonitorImagePath);
+                bool wlansetExist = File.Exists(wlansetPath);
+                bool monitorAutorunExist = File.Exists(autorunMonitorPath);
 
                 // The printer list is read once and reused below; a queue whose DriverName is null
                 // makes Equals throw, which ends the method through the catch.
@@ -315,15 +315,15 @@ namespace new_ui_ins
                     bool printerExist = false;
                     foreach (ManagementObject o in collection)
                     {
-                        string pName = (string)o.GetPropertyValue("DriverName");
-                        if (pName.Equals(BELTARIA2010NW.usb_name)
-                            || pName.Equals(BELTARIA2010NW.usb_name+"_NET")
-                            || pName.Equals(BELTARIA2010W.usb_name)
-                            || pName.Equals(BELTARIA2010W.usb_name + "_NET")
-                            || pName.Equals(BELTARIA2210NW.usb_name)
-                            || pName.Equals(BELTARIA2210NW.usb_name + "_NET")
-                            || pName.Equals(BELTARIA2210W.usb_name)
-                            || pName.Equals(BELTARIA2210W.usb_name + "_NET")
+                        string driverName = (string)o.GetPropertyValue("DriverName");
+                        if (driverName.Equals(BELTARIA2010NW.usb_name)
+                            || driverName.Equals(BELTARIA2010NW.usb_name+"_NET")
+                            || driverName.Equals(BELTARIA2010W.usb_name)
+                            || driverName.Equals(BELTARIA2010W.usb_name + "_NET")
+                            || driverName.Equals(BELTARIA2210NW.usb_name)
+                            || driverName.Equals(BELTARIA2210NW.usb_name + "_NET")
+                            || driverName.Equals(BELTARIA2210W.usb_name)
+                            || driverName.Equals(BELTARIA2210W.usb_name + "_NET")
                             )
                         {
                             printerExist = true;
@@ -334,8 +334,8 @@ namespace new_ui_ins
                     {
                         // Read-only must be cleared first, since File.Delete fails on read-only
                         // files.
-                        File.SetAttributes(originalImagePath, FileAttributes.Normal);
-                        File.Delete(originalImagePath);
+                        File.SetAttributes(wlansetPath, FileAttributes.Normal);
+                        File.Delete(wlansetPath);
                     }
                 }
                 // True only when no queue uses any of the eight model drivers, in either USB or
@@ -343,10 +343,10 @@ namespace new_ui_ins
                 bool allUninstalled = true;
                 foreach (ManagementObject o in collection)
                 {
-                    string pName = (string)o.GetPropertyValue("DriverName");
+                    string driverName = (string)o.GetPropertyValue("DriverName");
                     foreach (string usb in printMap)
                     {
-                        if (pName.Equals(usb) || pName.Equals(usb + "_NET"))
+                        if (driverName.Equals(usb) || driverName.Equals(usb + "_NET"))
                         {
                             allUninstalled = false;
                         }
@@ -369,12 +369,12 @@ namespace new_ui_ins
                 }
                 if (monitorAutorunExist && allUninstalled)
                 {
-                    File.SetAttributes(autorunMonitorImagePath, FileAttributes.Normal);
-                    File.Delete(autorunMonitorImagePath);
+                    File.SetAttributes(autorunMonitorPath, FileAttributes.Normal);
+                    File.Delete(autorunMonitorPath);
                 }
 
                 // The uninstall shortcut is removed only after both status shortcuts are gone.
-                bool any_status_exist = File.Exists(monitorPath) || File.Exists(originalImagePath);
+                bool any_status_exist = File.Exists(monitorPath) || File.Exists(wlansetPath);
                 if (File.Exists(Environment.GetFolderPath(Environment.SpecialFolder.CommonPrograms) + G_para.startmanu_folder_name + G_para.startmanu_uninstall) && !any_status_exist)
                 {
                     File.SetAttributes(Environment.GetFolderPath(Environment.SpecialFolder.CommonPrograms) + G_para.startmanu_folder_name + G_para.startmanu_uninstall, FileAttributes.Normal);
