@@ -11,10 +11,10 @@ namespace gardeto
     class usb_status
     {
         [DllImport("readdev.dll", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
-        public static extern IntPtr SYDALIA_get_status([MarshalAs(UnmanagedType.LPStr), In] string pid, [MarshalAs(UnmanagedType.LPStr)] string vid, [MarshalAs(UnmanagedType.LPStr)] string sta);
+        public static extern IntPtr SYDALIA_get_status([MarshalAs(UnmanagedType.LPStr), In] string vid, [MarshalAs(UnmanagedType.LPStr)] string pid, [MarshalAs(UnmanagedType.LPStr)] string sta);
 
         [DllImport("readdev.dll", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
-        public static extern IntPtr SYDALIA_get_drum([MarshalAs(UnmanagedType.LPStr), In] string pid, [MarshalAs(UnmanagedType.LPStr)] string vid, [MarshalAs(UnmanagedType.LPStr)] string dru);
+        public static extern IntPtr SYDALIA_get_drum([MarshalAs(UnmanagedType.LPStr), In] string vid, [MarshalAs(UnmanagedType.LPStr)] string pid, [MarshalAs(UnmanagedType.LPStr)] string dru);
 
 
         /// <summary>
@@ -22,7 +22,7 @@ namespace gardeto
         /// calls return "2009,Sleep" without querying the device until a USB change sets
         /// G.usbReset.
         /// </summary>
-        public static string get_status(string vid, string pid, string sta)
+        public static string get_status(string pid, string vid, string sta)
         {
             string ret = "";
             try
@@ -41,15 +41,15 @@ namespace gardeto
                 {
                     return "2009,Sleep";
                 }
-                IntPtr ptr = SYDALIA_get_status(pid, vid, sta);
+                IntPtr ptr = SYDALIA_get_status(vid, pid, sta);
                 ret = Marshal.PtrToStringAnsi(ptr);
 
-                string statusMessage = "";
+                string statusCode = "";
                 if (ret.Contains(','))
                 {
-                    statusMessage = ret.Split(',')[0];
+                    statusCode = ret.Split(',')[0];
 
-                    if (statusMessage.Equals("2009"))
+                    if (statusCode.Equals("2009"))
                     {
                         G.SleepStatus = true;
                         G.usbReset = false;
@@ -91,7 +91,7 @@ namespace gardeto
         /// "85". A reply without both marks keeps the cached G.drum until initeTime exceeds 2, then
         /// reports "0".
         /// </summary>
-        public static string get_drum(string vid, string pid, string dru)
+        public static string get_drum(string pid, string vid, string dru)
         {
             string ret = "";
             string pri = "0";
@@ -99,7 +99,7 @@ namespace gardeto
             {
                 // No native call while the printer sleeps; the cached level is returned.
                 if (G.SleepStatus) { return G.drum; }
-                IntPtr ptr = SYDALIA_get_drum(pid, vid, dru);
+                IntPtr ptr = SYDALIA_get_drum(vid, pid, dru);
                 ret = Marshal.PtrToStringAnsi(ptr);
                 if (ret.Contains("=") && ret.Contains(";"))
                 {
