@@ -279,9 +279,8 @@ namespace gardeto
                             }
                             else
                             {
-                                string[] tt = new string[3];
                                 G.status = "1001,Printing";
-                                tt = printers.get_status_text(G.status, G.lanIndex);
+                                string[] tt = printers.get_status_text(G.status, G.lanIndex);
 
                                 string tts = tt[0];
                                 string ttm = tt[1];
@@ -406,10 +405,9 @@ namespace gardeto
             if (item == null)
                 return;
             re.ApplyResources(item, item.Name);
-            ToolStripMenuItem tsmi = (ToolStripMenuItem)item;
-            if (tsmi.DropDownItems.Count > 0)
+            if (item.DropDownItems.Count > 0)
             {
-                foreach (ToolStripMenuItem childItem in tsmi.DropDownItems)
+                foreach (ToolStripMenuItem childItem in item.DropDownItems)
                 {
                     AppLang(childItem, re);
                 }

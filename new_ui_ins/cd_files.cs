@@ -439,8 +439,8 @@ namespace new_ui_ins
                                         // USB files start with the model name plus "_" and must
                                         // not contain "_WLAN", so wireless files of the same model
                                         // are kept.
-                                        if (file.Name.ToString().StartsWith(selectPrinter_usb_name + "_")
-                                            && !file.FullName.ToString().Contains("_WLAN"))
+                                        if (file.Name.StartsWith(selectPrinter_usb_name + "_")
+                                            && !file.FullName.Contains("_WLAN"))
                                         {
                                             // Per-file errors are swallowed so one locked file
                                             // does not stop removal of the rest.
@@ -469,7 +469,7 @@ namespace new_ui_ins
                                     try
                                     {
                                         // Network files use the model name followed by "N_".
-                                        if (file.Name.ToString().StartsWith(selectPrinter_usb_name + "N_"))
+                                        if (file.Name.StartsWith(selectPrinter_usb_name + "N_"))
                                         {
                                             File.Delete(file.FullName);
                                         }
@@ -495,7 +495,7 @@ namespace new_ui_ins
                                 {
                                     // Wireless files are matched against the full path, not just
                                     // the name, and need both the model prefix and "_WLAN".
-                                    if (file.FullName.ToString().Contains(selectPrinter_usb_name + "_") && file.FullName.ToString().Contains("_WLAN"))
+                                    if (file.FullName.Contains(selectPrinter_usb_name + "_") && file.FullName.Contains("_WLAN"))
                                     {
                                         try
                                         {
@@ -723,14 +723,13 @@ namespace new_ui_ins
                     }
                 }
             }
-            List<string> tempDrivers = new List<string>(driverList);
             if (tempPrinters.Count > 0)
             {
                 foreach (var p in tempPrinters)
                 {
                     string driverName = p.DriverName;
                     // A driver still used by a remaining queue is kept.
-                    if (tempDrivers.Contains(driverName) && driverList.Contains(driverName))
+                    if (driverList.Contains(driverName))
                         driverList.Remove(driverName);
                 }
             }
@@ -811,8 +810,7 @@ namespace new_ui_ins
         public static void OutputDebugStr(string msg)
         {
             // The prefix lets these lines be filtered in a debug viewer.
-            string bb = "********SetUp********" + msg;
-            OutputDebugString(bb);
+            OutputDebugString("********SetUp********" + msg);
         }
 
         /// <summary>

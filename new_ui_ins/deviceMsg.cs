@@ -37,7 +37,7 @@ namespace new_ui_ins
             {
                 // One byte over the reported size; the buffer holds the PORT_INFO_2 array plus the
                 // strings it points to, so it is freed only after all structs are copied out.
-                port = Marshal.AllocHGlobal(Convert.ToInt32(cbBytesNeeded + 1));
+                port = Marshal.AllocHGlobal(cbBytesNeeded + 1);
                 returnValue = deviceMsg.EnumPortsA("", 2, port, cbBytesNeeded, ref cbBytesNeeded, ref pcReturned);
                 // 分配成功
                 if (returnValue != 0)
