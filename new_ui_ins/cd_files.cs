@@ -96,18 +96,18 @@ namespace new_ui_ins
         /// Accepts only dotted IPv4 text with exactly four all-digit parts, each 0 to 255; null,
         /// empty or any parse failure yields false through the catch.
         /// </summary>
-        public static bool check_ip_ok(string ipip)
+        public static bool check_ip_ok(string ip)
         {
             try
             {
                 // The pattern allows digits only, so signs, spaces and empty parts such as
                 // "1..2.3" are rejected before conversion.
                 Regex re = new Regex(@"^[0-9]\d*$");
-                if (!ipip.Contains("."))
+                if (!ip.Contains("."))
                 {
                     return false;
                 }
-                string[] str = ipip.Split('.');
+                string[] str = ip.Split('.');
                 if (4 != str.Length)
                 {
                     return false;
@@ -549,16 +549,16 @@ namespace new_ui_ins
         {
             try
             {
-                bool ss = false;
+                bool running = false;
                 Process[] ps = System.Diagnostics.Process.GetProcesses();
                 foreach (Process p in ps)
                 {
                     if (p.ProcessName.Equals(G_para.status_exe_process_name))
                     {
-                        ss = true;
+                        running = true;
                     }
                 }
-                if (!ss)
+                if (!running)
                 {
                     Process.Start(Environment.GetFolderPath(Environment.SpecialFolder.CommonPrograms) + G_para.startmanu_folder_name + G_para.startmanu_monitor_status);
                 }

@@ -13,7 +13,7 @@ namespace new_ui_ins
         //EnumPorts函数获取POS端口列表,该参数以\\.\COM11为格式
 
         [DllImport("winspool.drv", CharSet = CharSet.Ansi, ExactSpelling = true, SetLastError = true)]
-        public static extern int EnumPortsA(string na, int lev, IntPtr lports, int cbbuf, ref int pcbneeded, ref int pcreturned);
+        public static extern int EnumPortsA(string pName, int Level, IntPtr pPorts, int cbBuf, ref int pcbNeeded, ref int pcReturned);
 
 
         /// <summary>

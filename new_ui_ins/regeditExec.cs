@@ -224,9 +224,9 @@ namespace new_ui_ins
             {
                 //1 ,打开读取
                     RegistryKey root = Registry.LocalMachine.OpenSubKey(key);
-                    Object test = root.GetValue(subkey);
+                    Object value = root.GetValue(subkey);
                     root.Close();
-                    string port_num = test.ToString();
+                    string port_num = value.ToString();
                     // Pads the stored number to three digits, e.g. 1 gives "USB001"; values
                     // outside the Int16 range or non-numeric text throw and yield "".
                     return string.Format("USB{0:D3}", Convert.ToInt16(port_num));
