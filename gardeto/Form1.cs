@@ -55,7 +55,7 @@ namespace gardeto
 
 
         [DllImport("kernel32.dll", EntryPoint = "SetProcessWorkingSetSize")]
-        public static extern int SetProcessWorkingSetSize(IntPtr a, int b, int c);
+        public static extern int SetProcessWorkingSetSize(IntPtr hProcess, int dwMinimumWorkingSetSize, int dwMaximumWorkingSetSize);
 
         [DllImport("user32.dll", CharSet = CharSet.Auto, SetLastError = true)]
         private static extern IntPtr RegisterDeviceNotification(IntPtr hRecipient, IntPtr notificationFilter, uint flags);
@@ -361,10 +361,10 @@ namespace gardeto
             G.device_Name = "";
             G.vid_pid.Clear();
 
-            List<string> tmp1 = printers.get_printers_installed();
-            for (int i = 0; i < tmp1.Count; i++)
+            List<string> installed = printers.get_printers_installed();
+            for (int i = 0; i < installed.Count; i++)
             {
-                this.comboBox_name.Items.Add(tmp1[i]);
+                this.comboBox_name.Items.Add(installed[i]);
             }
             if (this.comboBox_name.Items.Count > 0)
             {
@@ -424,11 +424,11 @@ namespace gardeto
             this.textBox_drum.Text = "";
             pictureBox1.Visible = false;
 
-            string dd = printers.get_status_text("STATUS_TITLE", this.comboBox_lang.SelectedIndex)[0];
-            this.Text = dd;
+            string title = printers.get_status_text("STATUS_TITLE", this.comboBox_lang.SelectedIndex)[0];
+            this.Text = title;
             // NotifyIcon.Text accepts at most 63 characters in .NET Framework, so the STATUS_TITLE
             // text must stay within that.
-            this.notifyIcon1.Text = dd;
+            this.notifyIcon1.Text = title;
 
             int lang = this.comboBox_lang.SelectedIndex;
             G.lanIndex = lang;

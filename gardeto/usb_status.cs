@@ -94,7 +94,7 @@ namespace gardeto
         public static string get_drum(string pid, string vid, string dru)
         {
             string ret = "";
-            string pri = "0";
+            string level = "0";
             try
             {
                 // No native call while the printer sleeps; the cached level is returned.
@@ -103,12 +103,12 @@ namespace gardeto
                 ret = Marshal.PtrToStringAnsi(ptr);
                 if (ret.Contains("=") && ret.Contains(";"))
                 {
-                    int fz = ret.LastIndexOf(';');
-                    int fm = ret.LastIndexOf('=');
-                    if (fm < fz)
+                    int end = ret.LastIndexOf(';');
+                    int start = ret.LastIndexOf('=');
+                    if (start < end)
                     {
-                        pri = ret.Substring(fm + 1, fz - fm - 1);
-                        G.drum = pri;
+                        level = ret.Substring(start + 1, end - start - 1);
+                        G.drum = level;
                     }
                 }
                 else
